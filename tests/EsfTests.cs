@@ -30,8 +30,11 @@ namespace WindowsFormsApplication2
       uint after = (uint)w.BaseStream.Position;
       w.Seek(end, SeekOrigin.Begin);
       w.Write(after);
-      if (multi) w.Seek(4, SeekOrigin.Current);
-      if (multi) w.Write(after);
+      if (multi)
+      {
+        w.Seek(4, SeekOrigin.Current);
+        w.Write(after);
+      }
       w.Seek(0, SeekOrigin.End);
     }
 
