@@ -109,8 +109,8 @@ namespace WindowsFormsApplication2
               // first child.
               offsetEnd = FindNode(node, offsetEnd);
             }
-            // The first entry of the last node must be of type UInt (0x08).
-            if (r.ReadByte() != 0x08)
+            // The first entry of the last node must be of type UInt.
+            if ((ValueType)r.ReadByte() != ValueType.UInt)
             {
               throw new Exception("Turns value is not of the right type");
             }
