@@ -57,14 +57,14 @@ namespace WindowsFormsApplication2
     /// <summary>
     /// Overwrites exactly four bytes at offsetTurns. Closing the writer also closes the stream.
     /// </summary>
-    public void SaveTurns(Stream stream,UInt32 nodes)
+    public void SaveTurns(Stream stream,UInt32 turns)
     {
       try
       {
         w = new BinaryWriter(stream);
 
         w.BaseStream.Seek(offsetTurns, SeekOrigin.Begin);
-        w.Write(nodes);
+        w.Write(turns);
       }
       catch (Exception ex)
       {
@@ -218,17 +218,17 @@ namespace WindowsFormsApplication2
 
     StringCollection ParseNodeNames(UInt32 offset)
     {
-      StringCollection savesNodeNames = new StringCollection();
+      StringCollection names = new StringCollection();
       // The position is restored so scanning resumes right after the header.
       UInt32 oldOffset = (UInt32)r.BaseStream.Position;
       r.BaseStream.Seek(offset, SeekOrigin.Begin);
       ushort numOfNames = r.ReadUInt16();
       for (ushort i = 0; i < numOfNames; i++) {
         ushort nameLength = r.ReadUInt16();
-        savesNodeNames.Add(Encoding.ASCII.GetString(r.ReadBytes(nameLength)));
+        names.Add(Encoding.ASCII.GetString(r.ReadBytes(nameLength)));
       }
       r.BaseStream.Seek(oldOffset, SeekOrigin.Begin);
-      return savesNodeNames;
+      return names;
     }
   }
 }
